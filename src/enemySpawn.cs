@@ -12,8 +12,7 @@ public class enemySpawn : MonoBehaviour {
 	public float spawnTime;
 
 	public virtual void Update (){
-		// The enemies array is filled once in Main and never refreshed, so this count does not
-		// track spawns or deaths.
+		enemies = GameObject.FindGameObjectsWithTag ("enemy");
 		if(spawnTimer <= 0 && Extensions.get_length(enemies) < enemyMax) {
 			// Random.Range with int arguments excludes the upper bound, so every spawn point can
 			// be picked; an empty spawns array would fail here.
