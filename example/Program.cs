@@ -9,6 +9,7 @@ public static class Program {
 	public static int frame;
 	public static Transform player;
 	public static Transform rotator;
+	static AudioSource footsteps;
 
 	public static void Main (string[] args) {
 		int weapon = 1;
@@ -65,7 +66,7 @@ public static class Program {
 			+ GlockControl.currentRightAmmo + " left " + GlockControl.currentLeftAmmo + " AKs74u " + AKs74uControl.currentAmmo
 			+ " | bullets " + GameObject.FindGameObjectsWithTag ("bullets").Length + " | enemies [" + string.Join ("; ", enemies)
 			+ "] | dead bodies " + Engine.scene.Count (g => g.name == "deadBody") + " splats " + Engine.scene.Count (g => g.name == "splat")
-			+ " | cursor " + (Screen.lockCursor ? "locked" : "free") + " | sounds [" + string.Join (" ", sounds) + "]";
+			+ " | cursor " + (Screen.lockCursor ? "locked" : "free") + " | footsteps " + (footsteps.isPlaying ? "on" : "off") + " | sounds [" + string.Join (" ", sounds) + "]";
 	}
 
 	static GameObject Make (string name, GameObject parent, float x, float y, float z) {
@@ -136,6 +137,7 @@ public static class Program {
 		control.kinectManager = Make ("kinectManager", null, 0, 0, 0);
 		control.playerRigidBody = amy;
 		control.playerKinectCollider = Sound ("footsteps", body);
+		footsteps = control.playerKinectCollider.audio;
 		control.playerRotateJoint = Make ("trackedJoint", body, 0, 0, 0).transform;
 		control.playerRotateLocator = Make ("locator", body, 0, 0, 0).transform;
 		control.playerRotator = rotator;
