@@ -63,6 +63,8 @@ public class AKs74uControl : MonoBehaviour {
 			var returnPos = slider.transform.localPosition;
 			returnPos.z=Mathf.Lerp (slider.transform.localPosition.z, 0, sliderSpeed * Time.deltaTime);
 			slider.transform.localPosition=returnPos;
+			// The right hand slerps back to the yaw captured in Main, undoing the recoil rotation.
+			rightHand.localRotation = Quaternion.Slerp (rightHand.localRotation, Quaternion.Euler (0, rightHandOrigAngle, 0), handSpeed * Time.deltaTime);
 			if(currentGunLag > 0) {
 				// The lag counts down in seconds, so gunLag 0.1 gives roughly ten shots per
 				// second.

@@ -30,13 +30,16 @@ public class JobTests {
 	[Fact]
 	public void AKs74uFiresAtGunLagPaceWhileAmmoLastsAndRReloads () {
 		Program.Build (2, false, false);
+		// The Glock's own hand settling is held off, so only the AKs74u brings the right hand back.
+		GameObject.Find ("AmyRigidBody").GetComponent<GlockControl> ().handSpeed = 0;
 		Program.Run ("1 Mouse0");
 		Assert.Equal (29, AKs74uControl.currentAmmo);
 		Assert.Single (Bullets ());
 		Assert.True (GameObject.Find ("AKs74uMuzzle").GetComponent<ParticleSystem> ().isPlaying);
 		Assert.Equal (new[] { "AKs74uShot" }, Engine.sounds);
 		Assert.True (Part ("AKs74uSlider").localPosition.z < -0.05f);
-		Assert.Equal (355, Part ("handRight").localEulerAngles.y, 1);
+		// The recoil of handBack 5, a sixth of it settled back in the same frame.
+		Assert.Equal (355.8f, Part ("handRight").localEulerAngles.y, 1);
 		Program.Run ("59 Mouse0");
 		Assert.InRange (AKs74uControl.currentAmmo, 20, 21);
 		Program.Run ("300 Mouse0");
@@ -44,6 +47,7 @@ public class JobTests {
 		Engine.sounds.Clear ();
 		Program.Run ("150 Mouse0");
 		Assert.Empty (Bullets ());
+		Assert.Equal (0, Part ("handRight").localRotation.y, 3);
 		Assert.Empty (Engine.sounds);
 		Program.Run ("1 R");
 		Assert.Equal (30, AKs74uControl.currentAmmo);
