@@ -71,8 +71,8 @@ public class fleshbeastAIwithattack : MonoBehaviour {
 			}
 		}
 		if(attackTimer > 0) {
-			// The cast to int truncates, so subtracting a deltaTime below 1 leaves the timer
-			// unchanged each frame.
+			// The cast to int drops the fraction, so each frame takes one off the timer whatever
+			// deltaTime is.
 			attackTimer = (int)(attackTimer - Time.deltaTime);
 			// The vomit effect starts once the timer falls below 150 of its 200 start value.
 			if(attackTimer < 150) vomit.Play ();
