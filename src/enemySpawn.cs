@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class enemySpawn : MonoBehaviour {
@@ -13,10 +12,10 @@ public class enemySpawn : MonoBehaviour {
 
 	public virtual void Update (){
 		enemies = GameObject.FindGameObjectsWithTag ("enemy");
-		if(spawnTimer <= 0 && Extensions.get_length(enemies) < enemyMax) {
+		if(spawnTimer <= 0 && enemies.Length < enemyMax) {
 			// Random.Range with int arguments excludes the upper bound, so every spawn point can
 			// be picked; an empty spawns array would fail here.
-			GameObject newEnemy = Instantiate (enemy, spawns[UnityEngine.Random.Range (0, Extensions.get_length(spawns))].transform.position, Quaternion.identity) as GameObject;
+			GameObject newEnemy = Instantiate (enemy, spawns[UnityEngine.Random.Range (0, spawns.Length)].transform.position, Quaternion.identity) as GameObject;
 			spawnTimer = spawnTime;
 		} else {
 			spawnTimer -= Time.deltaTime;
