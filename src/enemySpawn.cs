@@ -15,7 +15,7 @@ public class enemySpawn : MonoBehaviour {
 		if(spawnTimer <= 0 && enemies.Length < enemyMax) {
 			// Random.Range with int arguments excludes the upper bound, so every spawn point can
 			// be picked; an empty spawns array would fail here.
-			GameObject newEnemy = Instantiate (enemy, spawns[UnityEngine.Random.Range (0, spawns.Length)].transform.position, Quaternion.identity) as GameObject;
+			Instantiate (enemy, spawns[UnityEngine.Random.Range (0, spawns.Length)].transform.position, Quaternion.identity);
 			spawnTimer = spawnTime;
 		} else {
 			spawnTimer -= Time.deltaTime;

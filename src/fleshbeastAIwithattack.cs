@@ -53,9 +53,8 @@ public class fleshbeastAIwithattack : MonoBehaviour {
 			enemy_alive.animation["Walk"].speed = 5f;
 			vomit.Stop ();
 		}
-		GameObject[] projectiles = null;
-		projectiles = GameObject.FindGameObjectsWithTag ("bullets");
-		RaycastHit hit = new RaycastHit();
+		GameObject[] projectiles = GameObject.FindGameObjectsWithTag ("bullets");
+		RaycastHit hit;
 		foreach(var bullet in projectiles)
 		if(Physics.Raycast (bullet.transform.position, bullet.transform.forward, out hit)) {
 			if(hit.distance <= 0.25f) {
@@ -78,7 +77,7 @@ public class fleshbeastAIwithattack : MonoBehaviour {
 			if(attackTimer < 150) vomit.Play ();
 		}
 		if(health < 0) {
-			var thing = Instantiate (enemy_dead, enemy_alive.transform.position, enemy_alive.transform.rotation) as GameObject;
+			Instantiate (enemy_dead, enemy_alive.transform.position, enemy_alive.transform.rotation);
 			 // Destroy runs at end of frame, so the dead body is instantiated only once per death.
 			 Destroy(enemy_rigidbody);
 		}

@@ -40,8 +40,7 @@ public class playerControl : MonoBehaviour {
 	}
 
 	public virtual void Update (){
-		bool kinectOn = true;
-		if(useKinect == kinectOn) {
+		if(useKinect) {
 			playerRotateLocator.position = playerRotateJoint.position;
 			playerRotateLocator.rotation = playerRotateJoint.rotation;
 			// A point 5 units in front of the tracked joint; its sideways local offset measures
