@@ -29,8 +29,8 @@ public class HUD : MonoBehaviour {
 				// 2 the row spans 100 pixels from 0.8*sw-50.
 				GUI.DrawTexture (new Rect(sw * 0.8f - GlockControl.currentRightAmmo * (Aw + As) * 0.5f + i * (Aw + As), sh - ss - bs * 0.5f, Aw, bs * 0.5f), ammo);
 			}
-			for (var i1 = 0; i1 < GlockControl.currentLeftAmmo; i1 += 1) {
-				GUI.DrawTexture (new Rect(sw * 0.2f - GlockControl.currentLeftAmmo * (Aw + As) * 0.5f + i1 * (Aw + As), sh - ss - bs * 0.5f, Aw, bs * 0.5f), ammo);
+			for (var i = 0; i < GlockControl.currentLeftAmmo; i += 1) {
+				GUI.DrawTexture (new Rect(sw * 0.2f - GlockControl.currentLeftAmmo * (Aw + As) * 0.5f + i * (Aw + As), sh - ss - bs * 0.5f, Aw, bs * 0.5f), ammo);
 			}
 			// WorldToScreenPoint has its origin at the bottom left while GUI uses the top left,
 			// hence sh minus y.
@@ -44,8 +44,8 @@ public class HUD : MonoBehaviour {
 			GUI.DrawTexture (new Rect(screenPos.x - bigWidth * 0.5f, sh - screenPos.y - bigWidth * 0.5f, bigWidth, bigWidth), crosshairBig);
 		}
 		if(weaponSwitch.currentWeapon == weaponSwitch.AKs74u) {
-			for (var i2 = 0; i2 < AKs74uControl.currentAmmo; i2 += 1) {
-				GUI.DrawTexture (new Rect(sw * 0.8f - AKs74uControl.currentAmmo * (Aw + As) * 0.5f + i2 * (Aw + As), sh - ss - bs * 0.5f, Aw, bs * 0.5f), ammo);
+			for (var i = 0; i < AKs74uControl.currentAmmo; i += 1) {
+				GUI.DrawTexture (new Rect(sw * 0.8f - AKs74uControl.currentAmmo * (Aw + As) * 0.5f + i * (Aw + As), sh - ss - bs * 0.5f, Aw, bs * 0.5f), ammo);
 			}
 		}
 		// mouseLock latches until M is released so holding M toggles the cursor lock only once.
