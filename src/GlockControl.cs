@@ -77,7 +77,7 @@ public class GlockControl : MonoBehaviour {
 			}
 			if(dualWield) {
 				if(Input.GetMouseButtonDown (0) && !(leftGunLag > 0)) {
-				if(currentLeftAmmo > 0) {
+					if(currentLeftAmmo > 0) {
 						Instantiate (bullet, muzzleLeft.transform.position, muzzleLeft.transform.rotation);
 						flashLeft.Play ();
 						shootLeftSound.audio.Play ();

@@ -51,10 +51,10 @@ public class HUD : MonoBehaviour {
 		// mouseLock latches until M is released so holding M toggles the cursor lock only once.
 		if(Input.GetKeyDown (KeyCode.M) && !(mouseLock)) {
 			if(Screen.lockCursor) {
-				 Screen.lockCursor = false;
-			 } else {
-				 Screen.lockCursor = true;
-			 }
+				Screen.lockCursor = false;
+			} else {
+				Screen.lockCursor = true;
+			}
 			mouseLock = true;
 		}
 		if(Input.GetKeyUp (KeyCode.M)) {

@@ -78,8 +78,8 @@ public class fleshbeastAIwithattack : MonoBehaviour {
 		}
 		if(health < 0) {
 			Instantiate (enemy_dead, enemy_alive.transform.position, enemy_alive.transform.rotation);
-			 // Destroy runs at end of frame, so the dead body is instantiated only once per death.
-			 Destroy(enemy_rigidbody);
+			// Destroy runs at end of frame, so the dead body is instantiated only once per death.
+			Destroy (enemy_rigidbody);
 		}
 	}
 

@@ -72,13 +72,13 @@ public class playerControl : MonoBehaviour {
 		moveCube.Translate (-1, 0, 0);
 		// Diagonals use 1/sqrt(2) per axis so their length stays 1 like straight moves.
 		if(Input.GetKey (KeyCode.W) && (Input.GetKey (KeyCode.A) && !(Input.GetKey (KeyCode.D))))
-		moveCube.Translate (1 / Mathf.Sqrt	(2), 0, -1 / Mathf.Sqrt	(2));
+		moveCube.Translate (1 / Mathf.Sqrt (2), 0, -1 / Mathf.Sqrt (2));
 		if(Input.GetKey (KeyCode.W) && Input.GetKey (KeyCode.D))
-		moveCube.Translate (-1 / Mathf.Sqrt	(2), 0, -1 / Mathf.Sqrt	(2));
+		moveCube.Translate (-1 / Mathf.Sqrt (2), 0, -1 / Mathf.Sqrt (2));
 		if(Input.GetKey (KeyCode.S) && (Input.GetKey (KeyCode.A) && !(Input.GetKey (KeyCode.D))))
-		moveCube.Translate (1 / Mathf.Sqrt	(2), 0, 1 / Mathf.Sqrt	(2));
+		moveCube.Translate (1 / Mathf.Sqrt (2), 0, 1 / Mathf.Sqrt (2));
 		if(Input.GetKey (KeyCode.S) && Input.GetKey (KeyCode.D))
-		moveCube.Translate (-1 / Mathf.Sqrt	(2), 0, 1 / Mathf.Sqrt	(2));
+		moveCube.Translate (-1 / Mathf.Sqrt (2), 0, 1 / Mathf.Sqrt (2));
 		// The offset points from moveCube back to the player, which is why the key translations
 		// use negative z for W.
 		moveDirection = moveFactor * (playerKinectCollider.transform.position - moveCube.position);
@@ -99,7 +99,7 @@ public class playerControl : MonoBehaviour {
 		// Mouse X turns the body in both modes; mouse Y pitch applies only without the sensor.
 		playerRotator.transform.Rotate (0, torqueFactor * Input.GetAxis ("Mouse X"), 0);
 		if(useKinect == false)
-		horizontalRotator.transform.Rotate (0, 0, 0.5f	* torqueFactor * Input.GetAxis ("Mouse Y"));
+		horizontalRotator.transform.Rotate (0, 0, 0.5f * torqueFactor * Input.GetAxis ("Mouse Y"));
 	}
 
 	public virtual void Main (){
