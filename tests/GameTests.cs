@@ -6,7 +6,7 @@ using Xunit;
 // The stand-in engine is global, as Unity is: each test builds a fresh scene, one at a time.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests {
+public class GameTests {
 	static GameObject[] Bullets () { return GameObject.FindGameObjectsWithTag ("bullets"); }
 	static GameObject[] Enemies () { return GameObject.FindGameObjectsWithTag ("enemy"); }
 	static Transform Part (string name) { return GameObject.Find (name).transform; }
